@@ -81,7 +81,7 @@ public class StoreScript : MonoBehaviour
             text.text = cost[0].ToString();
 
            // The Text this label is written to is the grandparent of the cost text.
-           text.transform.parent.parent.GetComponent<Text>().text = "Critical Damage = " + (ClickScript.critdmg * 100).ToString() + "%";
+           text.transform.parent.parent.GetComponent<Text>().text = "Critical Damage = " + (ClickScript.critdmg * 100 - 100).ToString() + "%";
         }
     }
 
