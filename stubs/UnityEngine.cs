@@ -199,14 +199,15 @@ public static class Screen
 // Kept in a file in the working directory, read when a scene loads and written when the application quits.
 public static class PlayerPrefs
 {
+    const string file = "PlayerPrefs.txt";
     static Dictionary<string, float> prefs;
     public static float GetFloat(string key) => prefs.GetValueOrDefault(key);
     public static void SetFloat(string key, float value) => prefs[key] = value;
 
-    internal static void Read() => prefs = !File.Exists("PlayerPrefs.txt") ? new Dictionary<string, float>()
-        : File.ReadAllLines("PlayerPrefs.txt").Select(l => l.Split('=')).ToDictionary(p => p[0], p => float.Parse(p[1]));
+    internal static void Read() => prefs = !File.Exists(file) ? new Dictionary<string, float>()
+        : File.ReadAllLines(file).Select(l => l.Split('=')).ToDictionary(p => p[0], p => float.Parse(p[1]));
 
-    internal static void Write() => File.WriteAllLines("PlayerPrefs.txt", prefs.Select(p => p.Key + "=" + p.Value));
+    internal static void Write() => File.WriteAllLines(file, prefs.Select(p => p.Key + "=" + p.Value));
 }
 
 // Awake on every script at load; each frame, Start before a script's first Update, Update, the
