@@ -87,7 +87,7 @@ public class StoreScript : MonoBehaviour
 
     public void BuyCritChance(Text text)
     {
-        if (PlayerValues.Money - cost[1] >= 0)
+        if (PlayerValues.Money - cost[1] >= 0 && ClickScript.critchance < 1)
         {
             PlayerValues.Money -= cost[1];
             ClickScript.critchance += .10f;
@@ -96,7 +96,7 @@ public class StoreScript : MonoBehaviour
             text.text = cost[1].ToString();
 
             // Clamping keeps the chance from going past 1 after repeated +10% buys, so it stops at
-            // 100%.
+            // 100%, and a buy at 100% is refused above.
             ClickScript.critchance = Mathf.Clamp01(ClickScript.critchance);
 
             text.transform.parent.parent.GetComponent<Text>().text = "Critical Chance = " + (ClickScript.critchance * 100).ToString() + "%";

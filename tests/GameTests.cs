@@ -125,6 +125,9 @@ public class GameTests
         buttons["critchance"]();
         Assert.Equal("Critical Chance = 100%", Text("Critical Chance"));
         Assert.Equal(1, ClickScript.critchance);
+        PlayerValues.Money = 40;
+        buttons["critchance"]();
+        Assert.Equal((40, "40"), (PlayerValues.Money, Text("Critical Chance Cost")));
     }
 
     [Fact]
