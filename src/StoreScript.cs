@@ -6,7 +6,7 @@ public class StoreScript : MonoBehaviour
 {
     int dmgcount;
     int critchancecount;
-    int cirtdmgcount;
+    int critdmgcount;
 
     public Text[] storeinfotext;
     public Text[] costtext;
