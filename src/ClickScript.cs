@@ -129,7 +129,7 @@ public class ClickScript : MonoBehaviour
             // The child at index 0 of the Damage prefab must hold the Text that shows the number.
             dmgobject.transform.GetChild(0).GetComponent<Text>().text = dmgtodeal.ToString();
 
-            Destroy(dmgobject.gameObject, .425f);
+            Destroy(dmgobject, .425f);
 
             // Random.Range with ints excludes the upper bound, so this returns 1 or 2, a 50%
             // chance.

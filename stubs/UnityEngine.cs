@@ -44,8 +44,6 @@ public class GameObject : Object
         transform = AddComponent<Transform>();
     }
 
-    public GameObject gameObject => this;
-
     public T AddComponent<T>() where T : Component, new()
     {
         var component = new T { gameObject = this };
