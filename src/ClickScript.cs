@@ -63,8 +63,8 @@ public class ClickScript : MonoBehaviour
         // Red rises and green falls as hp drops. At full hp (100 of 100) red is 1.5*30/255 ≈ 0.18
         // and green is 150/100 - 0.2 = 1.3, clamped to 1. At 0 hp red is about 1.68, clamped to 1,
         // and green is 0.3.
-        hpbar.GetComponent<Image>().color = new Color((1.5f * (255 * (1 - hp / startinghp) + 30)) / 255, 
-                                                      (255 * ((hp + 50) / startinghp)) / 255 - 0.2f, b / 255, 1);
+        hpbar.color = new Color((1.5f * (255 * (1 - hp / startinghp) + 30)) / 255,
+                                (255 * ((hp + 50) / startinghp)) / 255 - 0.2f, b / 255, 1);
 
         // Below 1 hp the Respawn coroutine starts, and it starts again every frame until hp is
         // reset. Each started copy waits its own 2 seconds.
