@@ -174,7 +174,7 @@ public class ClickScript : MonoBehaviour
             PlayerValues.Money += 100;
         }
 
-        hp = 100;
+        hp = startinghp;
 
         // This cancels the duplicate Respawn copies queued up by Update during the wait.
         StopAllCoroutines();
