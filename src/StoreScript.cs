@@ -21,7 +21,7 @@ public class StoreScript : MonoBehaviour
         // exist. Otherwise the costs set in the inspector stay.
         if(PlayerPrefs.GetFloat("UpgradeCost") > 0)
         {
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < cost.Length; i++)
             {
                 cost[i] = PlayerPrefs.GetFloat("UpgradeCost" + i);
             }
